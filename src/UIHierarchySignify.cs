@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class UIHierarchySignify : MonoBehaviour {
+	[SerializeField]
+	public bool isHierarchy = true;
+}
