@@ -120,7 +120,7 @@ public class CoinGetButton : ObjectBase
         GameObject goLabel   = Base.FindChild("spr_00_CoinGetText(001)");
 		GameObject goLabelE = Base.FindChild("spr_00_CoinGetTextE");
         GameObject btnCoin = gameObject.FindChild("btn_00_BtnCoinGet(002)");
-        if (GO.LangType == GameTypes.LangType.JP)
+        if (GO.LangType == GlobalObjects.LanguageType.JaJP)
         {
             goLabel.SetActive(true);
 			goLabelE.SetActive(false);

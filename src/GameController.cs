@@ -1281,7 +1281,7 @@ public class GameController : MonoBehaviour
             }
 
             // ストアの初期化に失敗している場合、警告ダイアログ表示
-            if( SingletonMonoBehaviour<GlobalObjects>.Instance.IsPurchaserCheck == false && _UserData.PurchaserState != UserData.PurchaserStateNo.None )
+            if( SingletonMonoBehaviour<GlobalObjects>.Instance.IsPurchaserCheck == false && _UserData.PurchaserState != UserData.PurchaserStateNo.NonInitialize )
             {
                 SingletonMonoBehaviour<GlobalObjects>.Instance.IsPurchaserCheck	= true;
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System;
-using MiniJSON;
 using Game;
-using Game.GameTypes;
+using static Game.GameTypes;
 
 public class MainMenu : ObjectBase
 {
@@ -43,7 +42,7 @@ public class MainMenu : ObjectBase
 		{
 			float m = diff * 520.0f;
 			GameObject mainmenu = GameExtention.FindChild(gameObject, "MainMenu(000)");
-			if (menuLayoutType == MenuLayoutType.LEFT)
+			if (menuLayoutType == MenuLayoutType.Left)
 			{
 				GameExtention.AddLocalPositionX(mainmenu.transform, -m);
 			}

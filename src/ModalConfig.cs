@@ -36,8 +36,8 @@ public class ModalConfig : ModalBase
 		VolumeBGM = userConfig.volumeBgm;
 		VolumeSE = userConfig.volumeSe;
 		IsPushNotification = userConfig.isPushNotification;
-		IsMenuLayoutL = (userConfig.menuLayoutType == (int)Game.GameTypes.MenuLayoutType.LEFT);
-		IsMenuLayoutR = (userConfig.menuLayoutType == (int)Game.GameTypes.MenuLayoutType.RIGHT);
+		IsMenuLayoutL = (userConfig.menuLayoutType == (int)Game.GameTypes.MenuLayoutType.Left);
+		IsMenuLayoutR = (userConfig.menuLayoutType == (int)Game.GameTypes.MenuLayoutType.Right);
 
 		SetButtonClickEvent("btn_00_btnPlus(005)", this, "OnPlusBgm");
 		SetButtonClickEvent("btn_00_btnMinus(006)", this, "OnMinusBgm");
@@ -192,7 +192,7 @@ public class ModalConfig : ModalBase
 		userConfig.volumeBgm = VolumeBGM;
 		userConfig.volumeSe = VolumeSE;
 		userConfig.isPushNotification = IsPushNotification;
-		Game.GameTypes.MenuLayoutType menuType = IsMenuLayoutL ? Game.GameTypes.MenuLayoutType.LEFT : Game.GameTypes.MenuLayoutType.RIGHT;
+		Game.GameTypes.MenuLayoutType menuType = IsMenuLayoutL ? Game.GameTypes.MenuLayoutType.Left : Game.GameTypes.MenuLayoutType.Right;
 		if ((byte)menuType !=  userConfig.menuLayoutType)
 		{
 			userConfig.menuLayoutType = (byte)menuType;

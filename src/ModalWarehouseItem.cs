@@ -18,7 +18,7 @@ public class ModalWarehouseItem : ModalScrollViewItem
         m_UserUnitInfo = i_UserUnitInfo;
         MessageData msgMaster = GlobalObjects.Instance.MsgMaster;
         // Any language other than Japanese gets the English "already placed" sprite.
-        if (GlobalObjects.Instance.LangType != MessageMaster.Lang.Japanese)
+        if (GlobalObjects.Instance.LangType != GlobalObjects.LanguageType.JaJP)
         {
             AlreadyPutMark.GetComponent<UISprite>( ).spriteName = "ArrangedE";
         }

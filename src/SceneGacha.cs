@@ -272,7 +272,7 @@ public class SceneGacha : SceneBase {
 		}
 		else
 		{
-			GameController.Warning l_code = i_isBackArea == true ? GameController.Warning.GachaErrorImpossibleBackHome : GameController.Warning.GachaErrorImpossible; 
+			GameController.Warning l_code = i_isBackArea == true ? GameController.Warning.ErrorCoinLessGacha : GameController.Warning.ErrorCoinLessGachaNB; 
 
 			GO.GC.ShowWarningEx( l_code ,
 			                                       (ModalBase modal, int result) =>

@@ -6,7 +6,7 @@ public class Title : ObjectBase
 	protected override void	_OnStart()
 	{
 		base._OnStart();
-		if ( GlobalObjects.Instance.LangType == MessageMaster.Lang.Japanese) {
+		if ( GlobalObjects.Instance.LangType == GlobalObjects.LanguageType.JaJP) {
 		} else
 		{
 			UISprite sprite = GameExtention.GetFindChildAndComponent<UISprite>( gameObject, "spr_00_TitleLogo(002)");

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using UniRx;
 using Serialize;
 using UniLinq;
 
@@ -109,14 +108,14 @@ namespace Game {
 				int _count = 0;
 				m_units.Apply ();
 				foreach (UnitMasterPair i_pair in m_units.GetList()) {
-					if (i_pair.Value.type == (int)UnitKinds.ANIMAL) {
+					if (i_pair.Value.type == (int)UnitConstant.Type.Animal) {
 						_count++;
 					}
 				}
 				
 				m_typesCount [2] = _count;
 			}
-			return m_typesCount [(int)UnitKinds.ANIMAL];
+			return m_typesCount [(int)UnitConstant.Type.Animal];
 		}
 
 		//マスター内のすべてのデータに対してFor文を回す。クロージャに整理番号を渡せる
