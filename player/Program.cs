@@ -12,8 +12,28 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		string scene;
+		Host.Settings settings = Parse(args, out scene);
+		var host = new Host(settings, Console.Out);
+		Console.WriteLine("[player] " + scene + ", data in " + settings.DataPath + ". " + Host.Help);
+		host.Start(scene);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (!host.Run(line))
+			{
+				return 0;
+			}
+		}
+		host.Close();
+		return 0;
+	}
+
+	// The settings and the first scene the arguments and the environment give.
+	public static Host.Settings Parse(string[] args, out string scene)
+	{
 		var settings = new Host.Settings();
-		string scene = "SceneStart";
+		scene = "SceneStart";
 		string data = Environment.GetEnvironmentVariable("GAME_DATA");
 		string lang = Environment.GetEnvironmentVariable("GAME_LANG");
 		string screen = Environment.GetEnvironmentVariable("GAME_SCREEN");
@@ -54,19 +74,6 @@ public static class Program
 		{
 			settings.Seed = int.Parse(seed);
 		}
-
-		var host = new Host(settings, Console.Out);
-		Console.WriteLine("[player] " + scene + ", data in " + settings.DataPath + ". " + Host.Help);
-		host.Start(scene);
-		string line;
-		while ((line = Console.ReadLine()) != null)
-		{
-			if (!host.Run(line))
-			{
-				return 0;
-			}
-		}
-		host.Close();
-		return 0;
+		return settings;
 	}
 }

@@ -1,0 +1,91 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Xunit;
+
+/// <summary>
+/// Runs the player in a fresh process, as a user does, and runs a test's scenario in a fresh
+/// process of its own (the game keeps static state).
+/// </summary>
+public static class Play
+{
+	public static string NewData()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "pen-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	// The player's output for typed commands (one a line), started with the given arguments.
+	public static string Player(string data, string commands, params string[] args)
+	{
+		return Exec(Path.Combine(AppContext.BaseDirectory, "Player.dll"), data, commands, args);
+	}
+
+	// A test's static method run on a started game in a fresh process; its output, or the test fails.
+	public static string Scenario(Action<Host> scenario, string data, params string[] args)
+	{
+		string name = scenario.Method.DeclaringType.FullName + "." + scenario.Method.Name;
+		string output = Exec(Path.Combine(AppContext.BaseDirectory, "Tests.dll"), data, "", Prepend(name, args));
+		Assert.True(output.Contains("[scenario passed]"), output);
+		return output;
+	}
+
+	static string[] Prepend(string first, string[] rest)
+	{
+		var all = new string[rest.Length + 1];
+		all[0] = first;
+		rest.CopyTo(all, 1);
+		return all;
+	}
+
+	static string Exec(string dll, string data, string commands, string[] args)
+	{
+		var info = new ProcessStartInfo("dotnet")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			StandardOutputEncoding = Encoding.UTF8,
+		};
+		info.ArgumentList.Add(dll);
+		foreach (string a in args)
+		{
+			info.ArgumentList.Add(a);
+		}
+		info.ArgumentList.Add("--data");
+		info.ArgumentList.Add(data);
+		using (Process p = Process.Start(info))
+		{
+			var error = p.StandardError.ReadToEndAsync();
+			var output = p.StandardOutput.ReadToEndAsync();
+			p.StandardInput.Write(commands);
+			p.StandardInput.Close();
+			Assert.True(p.WaitForExit(120000), "the game did not end");
+			return output.Result + error.Result;
+		}
+	}
+
+	// The device's saved preferences (the save data among them) in a data folder.
+	public static JsonObject Prefs(string data)
+	{
+		return JsonNode.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json"))).AsObject();
+	}
+
+	public static void WritePrefs(string data, JsonObject prefs)
+	{
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), prefs.ToJsonString());
+	}
+
+	// The text between the nth "== screen" heading and the next command.
+	public static string Screen(string output, int n)
+	{
+		string[] parts = output.Split("== screen");
+		string part = parts[n];
+		int end = part.IndexOf("\n> ");
+		return end < 0 ? part : part.Substring(0, end);
+	}
+}

@@ -1,0 +1,62 @@
+using System.IO;
+using Xunit;
+
+// Jobs 1, 2 and 14: the start, the title, and the save across runs.
+public class StartTests
+{
+	[Fact]
+	public void StartFadesToThePenWithTheTitleAndANewGame()
+	{
+		string output = Play.Player(Play.NewData(), "wait 5\nscreen\n");
+		Assert.Contains("SetInitData", output);
+		Assert.Contains("[store] initialised", output);
+		Assert.Contains("[scene] SceneMain", output);
+		Assert.Contains("BGM plays bgm_title", output);
+		string screen = Play.Screen(output, 1);
+		Assert.Contains("label Contents/txg_CmnFontA00_ac(004): © Pen Keepers", screen);
+		Assert.Contains("sprite spr_00_TitleLogo(002): TitleLogo\n", screen);
+		Assert.Contains("button Title", screen);
+		Assert.Contains(": 4,000", screen);
+		Assert.Contains(": 5000/5000", screen);
+		Assert.Contains(": 0/200", screen);
+		Assert.DoesNotContain("[exception]", output);
+	}
+
+	[Fact]
+	public void ClickOnTheTitleOpensTheMenuWithTheGachaBadge()
+	{
+		string output = Play.Player(Play.NewData(), "wait 5\nclick Title\nwait 3\nscreen\n");
+		string screen = Play.Screen(output, 1);
+		Assert.DoesNotContain("button Title", screen);
+		Assert.Contains("button btn_Warehouse(001)", screen);
+		Assert.Contains("label txg_CmnFontA00_ac(008): カプセル", screen);
+		Assert.Contains("label tx_BadgeNum_#ffffff(017): 4", screen);
+	}
+
+	[Fact]
+	public void EnglishShowsTheEnglishLogoAndTexts()
+	{
+		string output = Play.Player(Play.NewData(), "wait 5\nclick Title\nwait 3\nscreen\n", "--lang", "en");
+		string screen = Play.Screen(output, 1);
+		Assert.Contains("label txg_CmnFontA00_ac(008): Capsule", screen);
+		Assert.Contains(": Feed", screen);
+		output = Play.Player(Play.NewData(), "wait 5\nscreen\n", "--lang", "en");
+		Assert.Contains("sprite spr_00_TitleLogo(002): TitleLogoE", Play.Screen(output, 1));
+	}
+
+	[Fact]
+	public void ASecondRunLoadsTheSaveAndAnotherVersionStartsANewGame()
+	{
+		string data = Play.NewData();
+		Assert.Contains("SetInitData", Play.Player(data, "wait 5\nquit\n"));
+		string second = Play.Player(data, "wait 5\nquit\n");
+		Assert.Contains("[prefs] read", second);
+		Assert.DoesNotContain("SetInitData", second);
+
+		var prefs = Play.Prefs(data);
+		prefs["VERSION"] = 0.31f;
+		Play.WritePrefs(data, prefs);
+		Assert.Contains("SetInitData", Play.Player(data, "wait 5\nquit\n"));
+		Assert.Equal(0.32f, Play.Prefs(data)["VERSION"].GetValue<float>());
+	}
+}
