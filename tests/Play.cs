@@ -80,6 +80,58 @@ public static class Play
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), prefs.ToJsonString());
 	}
 
+	// Changes the saved game in a data folder, as a device's older save would hold it.
+	public static void EditSave(string data, Action<Game.SaveData> edit)
+	{
+		JsonObject prefs = Prefs(data);
+		foreach (var pair in prefs)
+		{
+			if (pair.Value.GetValueKind() == JsonValueKind.String)
+			{
+				var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				var save = (Game.SaveData)formatter.Deserialize(new MemoryStream(Convert.FromBase64String(pair.Value.GetValue<string>())));
+				edit(save);
+				var stream = new MemoryStream();
+				formatter.Serialize(stream, save);
+				prefs[pair.Key] = Convert.ToBase64String(stream.ToArray());
+				WritePrefs(data, prefs);
+				return;
+			}
+		}
+		Assert.Fail("no saved game in " + data);
+	}
+
+	// A unit of the save on the pen at (x, y) in the world, alive and fed until eatTime.
+	public static Game.SaveData.UserUnitData Place(Game.SaveData save, string unitId, long eatTime, float x = 0, float y = 0)
+	{
+		Game.SaveData.UserUnitInfo info = Array.Find(save.game.userUnitInfo, i => i.unitId == unitId);
+		Game.SaveData.UserUnitData slot = Array.Find(save.game.userUnitData, d => d.ofs < 0);
+		slot.ofs = info.ofs;
+		slot.eatTime = eatTime;
+		slot.x = x;
+		slot.y = y;
+		info.nowCount++;
+		info.aliveCount++;
+		info.lib.allCounts++;
+		info.have = true;
+		info.nextUpTime = Now + 86400;
+		save.game.tcAnimalZero = 0;
+		return slot;
+	}
+
+	public static long Now
+	{
+		get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+	}
+
+	// Where the screen shows the first item of a unit: "x y" in screen pixels.
+	public static string Where(string screen, string unitId)
+	{
+		var m = System.Text.RegularExpressions.Regex.Match(screen, "item " + unitId + @" \w+ at \((-?\d+), (-?\d+)\)");
+		Assert.True(m.Success, screen);
+		return m.Groups[1].Value + " " + m.Groups[2].Value;
+	}
+
 	// The text between the nth "== screen" heading and the next command.
 	public static string Screen(string output, int n)
 	{
