@@ -40,6 +40,8 @@ public class ModalGetItemGacha : ModalBase {
 
 		GameExtention.SetChildLabelText( l_userInfo , "tx_caption_#442200(001)", msg.GetText("KEY_capsule03") );
 		GameExtention.SetChildLabelText( l_userInfo , "tx_itemName_#442200(010)", string.Format( msg.GetText("KEY_capsule04") , data.name ) );
+		GameExtention.SetChildLabelText( l_userInfo , "tx_new_#FF2600(009)", msg.GetText("KEY_inventory08") );
+		GameExtention.FindChild( l_userInfo , "tx_new_#FF2600(009)" ).SetActive( IsNew );
 
 		GameExtention.SetChildLabelText( l_userInfo , "txg_BtnFontA00_ac(007)", msg.GetText("KEY_capsule07") );
 		GameExtention.SetChildLabelText( l_userInfo , "txg_BtnFontA00_ac(004)", msg.GetText("KEY_capsule08") );
