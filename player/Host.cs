@@ -117,6 +117,8 @@ public class Host
 				GUI.Click(null);
 				output.WriteLine("no gui button \"" + arg + "\" on the screen");
 			}
+			// The next frame draws what the click changed.
+			EngineLoop.Frame();
 			break;
 		case "tap":
 			if (Numbers(n, 2))
@@ -261,10 +263,12 @@ public class Host
 		}
 	}
 
-	// An object on the screen whose name, or the end of whose path, is the given name ("(Clone)" left out).
+	// An object on the screen whose name, the end of whose path, or the text of whose own label is the
+	// given name ("(Clone)" left out).
 	GameObject FindShown(string name, Func<GameObject, bool> kind)
 	{
-		GameObject found = Shown().FirstOrDefault(g => kind(g) && (Clean(g.name) == name || PathOf(g).EndsWith("/" + name)));
+		GameObject found = Shown().FirstOrDefault(g => kind(g) && (Clean(g.name) == name || PathOf(g).EndsWith("/" + name)))
+			?? Shown().FirstOrDefault(g => kind(g) && g.GetComponentInChildren<UILabel>() != null && g.GetComponentInChildren<UILabel>().text == name);
 		if (found == null)
 		{
 			output.WriteLine("no " + name + " on the screen");
