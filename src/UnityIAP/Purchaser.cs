@@ -400,7 +400,7 @@ namespace UnityIAP
 		/// </summary>
 		public void ConfirmPendingPurchase() {
 			if (m_LastProduct != null) {
-				m_StoreController.ConfirmPendingPurchase( m_StoreController.products.WithID("item_id_002"));
+				m_StoreController.ConfirmPendingPurchase( m_LastProduct );
 			}
 		}
 
