@@ -23,11 +23,14 @@ public class CallsTests
 		return go;
 	}
 
-	// A placeholder sprite pack and texture in a folder of their own, which the engine then reads.
+	// A placeholder sprite pack (a folder) and texture in a folder of their own, which the engine then
+	// reads; once loaded, they are kept when the files are gone.
 	static void LoadsOnceThenCaches(Host host)
 	{
 		string dir = Play.NewData();
-		File.WriteAllText(Path.Combine(dir, "Pack.json"), "[{\"type\": \"Sprite\", \"name\": \"a\", \"rect\": [0, 0, 16, 16]}, {\"type\": \"Sprite\", \"name\": \"b\", \"rect\": [16, 0, 16, 16]}]");
+		Directory.CreateDirectory(Path.Combine(dir, "Pack"));
+		File.WriteAllText(Path.Combine(dir, "Pack", "a.json"), "{\"type\": \"Sprite\", \"rect\": [0, 0, 16, 16]}");
+		File.WriteAllText(Path.Combine(dir, "Pack", "b.json"), "{\"type\": \"Sprite\", \"rect\": [16, 0, 16, 16]}");
 		File.WriteAllText(Path.Combine(dir, "Tex.json"), "{\"type\": \"Texture2D\", \"width\": 64, \"height\": 32}");
 		EngineLoop.Configure(dir, Application.persistentDataPath, Application.systemLanguage, Application.platform, Screen.width, Screen.height, 1);
 
@@ -40,9 +43,10 @@ public class CallsTests
 		Assert.Equal(64, tex.width);
 		Assert.Null(GO.TexMan.Get("NoTex"));
 
-		File.Delete(Path.Combine(dir, "Pack.json"));
+		Directory.Delete(Path.Combine(dir, "Pack"), true);
 		File.Delete(Path.Combine(dir, "Tex.json"));
 		sprites.loadSprite("Pack");
+		GO.TexMan.Load("Tex");
 		Assert.Same(b, sprites.getSprite("Pack", "b"));
 		Assert.Equal(0, sprites.getSprite("Pack", "a").rect.x);
 		Assert.Same(tex, GO.TexMan.Get("Tex"));
