@@ -88,15 +88,15 @@ public class CallsTests
 		ud.Coin = 123;
 		ud.SaveData();
 		ud.Flush();
-		Assert.Equal(PlayerPrefs.GetString("GalneNexData"), Play.Prefs(dir)["GalneNexData"].GetValue<string>());
-		Assert.Equal(123, FileController.Load<SaveData>("GalneNexData").game.coin);
+		Assert.Equal(123, Play.Load(dir).game.coin);
 
 		ud.Bait = 10;
 		Assert.True(ud.LoadChangeVersion());
 		Assert.Equal(4000, ud.Coin);
 		Assert.Equal(5000, ud.Bait);
 		Assert.True(ud.SaveData());
-		Assert.Equal(4000, FileController.Load<SaveData>("GalneNexData").game.coin);
+		ud.Flush();
+		Assert.Equal(4000, Play.Load(dir).game.coin);
 
 		ud.saveDelete();
 		Assert.False(PlayerPrefs.HasKey("VERSION"));

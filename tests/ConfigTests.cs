@@ -17,21 +17,9 @@ public class ConfigTests
 		get { return GlobalObjects.Instance; }
 	}
 
-	// A new game whose "no animals" alert is off, so no warning comes up in the middle of a run.
 	static string NewData()
 	{
-		string data = Play.NewData();
-		Play.Scenario(NoAlert, data);
-		return data;
-	}
-
-	static void NoAlert(Host host)
-	{
-		host.Run("wait 5");
-		GO.UD.data.game.tcAnimalZero = 0;
-		GO.UD.Modify = true;
-		GO.UD.SaveData();
-		host.Run("quit");
+		return Play.Saved(s => { });
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -80,25 +81,51 @@ public static class Play
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), prefs.ToJsonString());
 	}
 
-	// Changes the saved game in a data folder, as a device's older save would hold it.
-	public static void EditSave(string data, Action<Game.SaveData> edit)
+	// The saved game in a data folder: the prefs' one string value (BinaryFormatter, base64).
+	static string SaveKey(JsonObject prefs)
 	{
-		JsonObject prefs = Prefs(data);
 		foreach (var pair in prefs)
 		{
 			if (pair.Value.GetValueKind() == JsonValueKind.String)
 			{
-				var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-				var save = (Game.SaveData)formatter.Deserialize(new MemoryStream(Convert.FromBase64String(pair.Value.GetValue<string>())));
-				edit(save);
-				var stream = new MemoryStream();
-				formatter.Serialize(stream, save);
-				prefs[pair.Key] = Convert.ToBase64String(stream.ToArray());
-				WritePrefs(data, prefs);
-				return;
+				return pair.Key;
 			}
 		}
-		Assert.Fail("no saved game in " + data);
+		Assert.Fail("no saved game");
+		return null;
+	}
+
+	public static Game.SaveData Load(string data)
+	{
+		JsonObject prefs = Prefs(data);
+		byte[] bytes = Convert.FromBase64String(prefs[SaveKey(prefs)].GetValue<string>());
+		return (Game.SaveData)new BinaryFormatter().Deserialize(new MemoryStream(bytes));
+	}
+
+	// Changes the saved game in a data folder, as a device's older save would hold it.
+	public static void EditSave(string data, Action<Game.SaveData> edit)
+	{
+		Game.SaveData save = Load(data);
+		edit(save);
+		var stream = new MemoryStream();
+		new BinaryFormatter().Serialize(stream, save);
+		JsonObject prefs = Prefs(data);
+		prefs[SaveKey(prefs)] = Convert.ToBase64String(stream.ToArray());
+		WritePrefs(data, prefs);
+	}
+
+	// A new game's save in a fresh data folder, changed as given. The "no animals" alert's timer,
+	// which a new game sets on the real clock, is stopped so that no alert comes at a moment of its own.
+	public static string Saved(Action<Game.SaveData> edit, params string[] args)
+	{
+		string data = NewData();
+		Player(data, "wait 1\nquit\n", args);
+		EditSave(data, save =>
+		{
+			save.game.tcAnimalZero = 0;
+			edit(save);
+		});
+		return data;
 	}
 
 	// A unit of the save on the pen at (x, y) in the world, alive and fed until eatTime.

@@ -11,34 +11,10 @@ public class ShopTests
 	const string Menu = "wait 5\nclick Title\nwait 3\n";
 	const string Put = "/btn_00_BtnBase04(003)\nwait 1\n";
 
-	// The save in a data folder, as the game keeps it (BinaryFormatter, base64, in the prefs).
-	static SaveData Load(string data)
-	{
-		byte[] bytes = Convert.FromBase64String((string)Play.Prefs(data)["GalneNexData"]);
-		return (SaveData)new BinaryFormatter().Deserialize(new MemoryStream(bytes));
-	}
-
-	// A new game saved and changed as given. The no-animal alert's timer, which runs on the real
-	// clock, is stopped so that no alert comes at a moment of its choosing.
-	static string Saved(Action<SaveData.UserGame> change, params string[] args)
-	{
-		string data = Play.NewData();
-		Play.Player(data, "wait 1\nquit\n", args);
-		SaveData save = Load(data);
-		save.game.tcAnimalZero = 0;
-		change(save.game);
-		var stream = new MemoryStream();
-		new BinaryFormatter().Serialize(stream, save);
-		var prefs = Play.Prefs(data);
-		prefs["GalneNexData"] = Convert.ToBase64String(stream.ToArray());
-		Play.WritePrefs(data, prefs);
-		return data;
-	}
-
 	[Fact]
 	public void WarehouseListsOwnedAnimalsAndPutsThemOnThePen()
 	{
-		string data = Saved(g => { });
+		string data = Play.Saved(s => { });
 		string output = Play.Player(data, Menu + "click btn_Warehouse(001)\nwait 1\nscreen\n"
 			+ "click ItemIndex000" + Put + "click ItemIndex001" + Put + "screen\nclick Close\nwait 1\n"
 			+ "click btn_Warehouse(001)\nwait 1\nscreen\nquit\n");
@@ -58,13 +34,13 @@ public class ShopTests
 		Assert.Contains("sprite ItemIndex000/spr_00_Arranged(001): Arranged", again);
 		Assert.Contains("sprite ItemIndex001/spr_00_Arranged(001): Arranged", again);
 		Assert.Contains("\nbutton btn_00_BtnBase04(003)\n", again);
-		Assert.Equal(4850, Load(data).game.bait);
+		Assert.Equal(4850, Play.Load(data).game.bait);
 	}
 
 	[Fact]
 	public void ShopSellsBaitAndAnimalsForCoinsAndTheStoreAnimalStaysUnpaid()
 	{
-		string data = Saved(g => g.bait = 4000);
+		string data = Play.Saved(s => s.game.bait = 4000);
 		string output = Play.Player(data, Menu + "click btn_Shop(004)\nwait 2\nscreen\n"
 			+ "click ItemIndex000/PriceCoin(001)/Buy\nwait 2\nscreen\n"
 			+ "click ItemIndex002/Price(005)/Buy\nwait 1\nscreen\nclick Button1\nwait 1\n"
@@ -88,7 +64,7 @@ public class ShopTests
 		Assert.DoesNotContain("ブタ", complete);
 		string warehouse = Play.Screen(output, 6);
 		Assert.Contains("label ItemIndex002/Name: ブタ", warehouse);
-		SaveData.UserGame game = Load(data).game;
+		SaveData.UserGame game = Play.Load(data).game;
 		Assert.Equal(2900, game.coin);
 		Assert.Equal(4500, game.bait);
 		Assert.False(Array.Find(game.userUnitInfo, u => u.unitId == "unit_0006").have);
@@ -99,17 +75,17 @@ public class ShopTests
 	[Fact]
 	public void BaitIsCappedAndButtonsGoWhenFullOrShortOfCoins()
 	{
-		string data = Saved(g => g.bait = 4800);
+		string data = Play.Saved(s => s.game.bait = 4800);
 		string output = Play.Player(data, Menu + "click btn_Shop(004)\nwait 2\n"
 			+ "click ItemIndex000/PriceCoin(001)/Buy\nclick ItemIndex000/PriceCoin(001)/Buy\nwait 2\n"
 			+ "click ItemIndex000/PriceCoin(001)/Buy\nscreen\nquit\n");
 		Assert.Contains("ItemIndex000/PriceCoin(001)/Buy is disabled", output);
 		Assert.Contains("no ItemIndex000/PriceCoin(001)/Buy on the screen", output);
 		Assert.Contains("label ItemIndex000/Name: エサ\nsprite spr_00_Disable(009): Disable", Play.Screen(output, 1));
-		Assert.Equal(5000, Load(data).game.bait);
-		Assert.Equal(3900, Load(data).game.coin);
+		Assert.Equal(5000, Play.Load(data).game.bait);
+		Assert.Equal(3900, Play.Load(data).game.coin);
 
-		data = Saved(g => { g.bait = 4000; g.coin = 100; }, "--lang", "en");
+		data = Play.Saved(s => { s.game.bait = 4000; s.game.coin = 100; }, "--lang", "en");
 		output = Play.Player(data, Menu + "click btn_Shop(004)\nwait 2\nscreen\n"
 			+ "click ItemIndex001/PriceCoin(001)/Buy\nclick ItemIndex000/PriceCoin(001)/Buy\nwait 2\nscreen\nquit\n", "--lang", "en");
 		string shop = Play.Screen(output, 1);
@@ -118,7 +94,7 @@ public class ShopTests
 		Assert.DoesNotContain("btn_00_btnTokushouhou(001)", shop);
 		Assert.Contains("no ItemIndex001/PriceCoin(001)/Buy on the screen", output);
 		Assert.Contains("sprite ItemIndex000/spr_00_DisableE(109): DisableE", Play.Screen(output, 2));
-		SaveData.UserGame game = Load(data).game;
+		SaveData.UserGame game = Play.Load(data).game;
 		Assert.Equal(0, game.coin);
 		Assert.Equal(4500, game.bait);
 		Assert.False(Array.Find(game.userUnitInfo, u => u.unitId == "unit_0004").have);
@@ -128,7 +104,7 @@ public class ShopTests
 	[Fact]
 	public void WarehouseWarnsWhenBaitIsShort()
 	{
-		string data = Saved(g => g.bait = 150);
+		string data = Play.Saved(s => s.game.bait = 150);
 		string output = Play.Player(data, Menu + "click btn_Warehouse(001)\nwait 1\n"
 			+ "click ItemIndex000" + Put + "click ItemIndex001" + Put + "click ItemIndex002" + Put + "screen\nquit\n");
 		string screen = Play.Screen(output, 1);
