@@ -100,7 +100,7 @@ public class HelperTests
 			picks.Add("s" + GameExtention.RandomSkip(names));
 		}
 		Assert.Equal("ex ey ez ox oy oz sx sy sz", string.Join(" ", picks.OrderBy(p => p)));
-		UnityEngine.Object.DestroyImmediate(root);
+		UnityEngine.Object.Destroy(root);
 	}
 
 	[Fact]
@@ -162,7 +162,8 @@ public class HelperTests
 
 		// Destroyed objects: only the Unity-aware filter drops them.
 		var gone = new GameObject("gone");
-		UnityEngine.Object.DestroyImmediate(gone);
+		UnityEngine.Object.Destroy(gone);
+		EngineLoop.Frame();
 		Assert.Equal(new[] { root }, new[] { root, gone, null }.NotNullForUnity());
 		Assert.Equal(2, new[] { root, gone, null }.NotNull().Count());
 
@@ -178,7 +179,7 @@ public class HelperTests
 		Assert.Same(root.transform, root.GetInterface<IEnumerable>());
 		Assert.Null(root.GetInterface<IDisposable>());
 		Assert.Single(root.GetInterfaces<IEnumerable>());
-		UnityEngine.Object.DestroyImmediate(root);
+		UnityEngine.Object.Destroy(root);
 	}
 
 	[Fact]

@@ -79,10 +79,6 @@ namespace pumpkin.display {
 			playing = !clip.stops.Contains(0);
 		}
 
-		public int currentFrame {
-			get { return frame; }
-		}
-
 		// The label of the frame the clip stands on; empty on a frame without one.
 		public string currentLabel {
 			get {
@@ -97,10 +93,6 @@ namespace pumpkin.display {
 				frame = target.frame;
 				playing = !clip.stops.Contains(frame);
 			}
-		}
-
-		public void stop() {
-			playing = false;
 		}
 
 		public T getChildByName<T>(string childName) where T : MovieClip {

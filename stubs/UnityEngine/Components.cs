@@ -49,7 +49,6 @@ namespace UnityEngine {
 
 	public class Collider2D : Behaviour {
 		public Vector2 offset;
-		public bool isTrigger;
 
 		internal Vector2 Center {
 			get {
@@ -156,7 +155,6 @@ namespace UnityEngine {
 	public class Mesh : Object {
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public int[] triangles = new int[0];
 	}
 
 	public class MeshFilter : Component {
@@ -179,8 +177,6 @@ namespace UnityEngine {
 
 	public class Renderer : Component {
 		public Material sharedMaterial;
-		public bool enabled = true;
-		public int sortingOrder;
 
 		public Material material {
 			get { return sharedMaterial ?? (sharedMaterial = new Material()); }
@@ -190,16 +186,12 @@ namespace UnityEngine {
 	public class MeshRenderer : Renderer { }
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
-		public Color color = Color.white;
-		public bool flipX;
 	}
 
 	public class Animator : Behaviour {
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-		public void SetTrigger(string name) { parameters[name] = true; }
 	}
 
 	public class ParticleSystem : Component {
@@ -234,9 +226,6 @@ namespace UnityEngine {
 		public void Play() {
 			m_playing = clip != null;
 			Debug.Log(Format("[audio] {0} plays {1}{2} at volume {3:0.##}", name, clip == null ? "nothing" : clip.name, loop ? " (loop)" : "", m_volume));
-		}
-		public void Stop() {
-			m_playing = false;
 		}
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1.0f) {
 			Debug.Log(Format("[audio] {0} plays {1} at volume {2:0.##}", name, oneShot == null ? "nothing" : oneShot.name, m_volume * volumeScale));

@@ -295,11 +295,6 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string methodName, float time) {
-			yield return new WaitForSeconds(time);
-			Call(mb, methodName, null);
-		}
-
 		//--------------------------------------------------------------------------
 		// Destroy
 		//--------------------------------------------------------------------------

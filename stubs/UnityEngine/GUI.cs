@@ -7,12 +7,10 @@ namespace UnityEngine {
 
 	public class GUIStyle {
 		public float fixedWidth;
-		public float fixedHeight;
 
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) {
 			fixedWidth = other.fixedWidth;
-			fixedHeight = other.fixedHeight;
 		}
 	}
 

@@ -76,9 +76,6 @@ namespace UnityEngine {
 		public static void DestroyObject(Object obj, float t = 0.0f) {
 			Destroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) {
-			EngineLoop.DestroyNow(obj);
-		}
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) {
@@ -158,9 +155,6 @@ namespace UnityEngine {
 			}
 			activeSelfValue = value;
 			EngineLoop.Refresh(this);
-		}
-		public bool CompareTag(string t) {
-			return tag == t;
 		}
 
 		public T GetComponent<T>() {
@@ -309,9 +303,6 @@ namespace UnityEngine {
 				}
 			}
 		}
-		public bool isActiveAndEnabled {
-			get { return m_Enabled && gameObject.activeInHierarchy; }
-		}
 	}
 
 	public class Coroutine : YieldInstruction {
@@ -329,8 +320,6 @@ namespace UnityEngine {
 		internal bool started;
 		internal bool live;			// OnEnable called and OnDisable not yet
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(string methodName) {
 			return StartCoroutine(methodName, null);
@@ -365,19 +354,9 @@ namespace UnityEngine {
 				c.done = true;
 			}
 		}
-		public void Invoke(string methodName, float time) {
-			StartCoroutine(EngineLoop.InvokeLater(this, methodName, time));
-		}
-		public static void print(object message) {
-			Debug.Log(message);
-		}
 	}
 
-	public class ScriptableObject : Object {
-		public static T CreateInstance<T>() where T : ScriptableObject, new() {
-			return new T();
-		}
-	}
+	public class ScriptableObject : Object { }
 
 	public class YieldInstruction { }
 

@@ -91,15 +91,6 @@ namespace UnityEngine {
 		public static float GetFloat(string key, float defaultValue = 0.0f) {
 			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		}
-		public static void SetInt(string key, int value) {
-			Values[key] = JsonSerializer.SerializeToElement(value);
-		}
-		public static int GetInt(string key, int defaultValue = 0) {
-			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
-		}
-		public static void DeleteKey(string key) {
-			Values.Remove(key);
-		}
 		public static void DeleteAll() {
 			Values.Clear();
 		}
@@ -201,9 +192,6 @@ namespace UnityEngine {
 	public static class Debug {
 		public static void Log(object message) {
 			Console.WriteLine("[log] " + message);
-		}
-		public static void LogWarning(object message) {
-			Console.WriteLine("[warning] " + message);
 		}
 		public static void LogError(object message) {
 			Console.WriteLine("[error] " + message);

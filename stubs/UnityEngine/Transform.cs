@@ -109,10 +109,6 @@ namespace UnityEngine {
 			get { return m_parent == null ? m_localEulerAngles : Normalize(m_parent.eulerAngles + m_localEulerAngles); }
 			set { localEulerAngles = m_parent == null ? value : value - m_parent.eulerAngles; }
 		}
-		public Quaternion localRotation {
-			get { return Quaternion.Euler(m_localEulerAngles); }
-			set { localEulerAngles = value.eulerAngles; }
-		}
 		static Vector3 Normalize(Vector3 v) {
 			return new Vector3(Mathf.Repeat(v.x, 360.0f), Mathf.Repeat(v.y, 360.0f), Mathf.Repeat(v.z, 360.0f));
 		}
