@@ -78,9 +78,20 @@ public class Host
 		}
 	}
 
+	// Runs the frames in step with the wall clock, as a device does: N seconds take N seconds.
 	public void Wait(float seconds)
 	{
-		Frames(Mathf.RoundToInt(seconds / EngineLoop.FrameTime));
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		int count = Mathf.RoundToInt(seconds / EngineLoop.FrameTime);
+		for (int i = 0; i < count && !EngineLoop.QuitRequested; i++)
+		{
+			EngineLoop.Frame();
+			int ahead = (int)((i + 1) * EngineLoop.FrameTime * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0)
+			{
+				System.Threading.Thread.Sleep(ahead);
+			}
+		}
 	}
 
 	//--------------------------------------------------------------------------

@@ -750,6 +750,8 @@ public class GameController : MonoBehaviour
                 // Dead frees the save slot: ofs -1 marks it empty for GetUnitDataEmpty and the
                 // loaders.
                 _info.nowCount--;
+                // 警告タイマー停止
+                SingletonMonoBehaviour<GlobalObjects>.Instance.UD.data.game.tcAnimalMax = 0;
 
                 i_UnitData.ofs          = -1;
                 i_UnitData.state        = 0;
@@ -957,9 +959,7 @@ public class GameController : MonoBehaviour
             // ベイトデータ追加
             long _from = _data.eatTime;
             int _bait = _UserData.Bait;
-            // Uses a strict greater-than against costBait, so bait exactly equal to the cost
-            // schedules no meal here, while the birth loop above accepts equality.
-            for( ; _bait > _data2.costBait && _nowUT > _from; _from += 1800L, _bait -= _data2.costBait )
+            for( ; _bait >= _data2.costBait && _nowUT > _from; _from += 1800L, _bait -= _data2.costBait )
             {
                 _BBNode _node = new _BBNode();
                 _node.UT        = _from;
@@ -1071,9 +1071,9 @@ public class GameController : MonoBehaviour
             }
 
             Game.AssetUnitMaster.Data   _data   = _UnitMaster.GetData( _info.unitId );
-            // Moves nextUpTime past now while keeping the remainder of the elapsed time. Example:
-            // bornTime 600, nextUpTime 1000, now 2300 gives 2300 + 1300 % 600 = 2400.
-            _info.nextUpTime    = _nowUT + (_nowUT - _info.nextUpTime) % _data.bornTime;
+            // Moves nextUpTime on by whole bornTimes to the first birth not replayed. Example:
+            // bornTime 600, nextUpTime 1000, now 2300: births at 1000, 1600, 2200, next 2800.
+            _info.nextUpTime    += (_nowUT - _info.nextUpTime + _data.bornTime - 1) / _data.bornTime * _data.bornTime;
             _result             = true;
         }
 

@@ -22,11 +22,16 @@ public class GameUtility
 
 	#region 時間関連
 	/// <summary>
+	/// デバッグで経過させた秒数
+	/// </summary>
+	public static long addSecond = 0;
+
+	/// <summary>
 	/// 1970年1月1日からの経過から現在の秒
 	/// </summary>
 	public static long getNowUT()
 	{
-		return dateTimeToUnixTime( DateTime.UtcNow );
+		return dateTimeToUnixTime( DateTime.UtcNow ) + addSecond;
 	}
 
 	/// <summary>

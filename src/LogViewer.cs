@@ -24,8 +24,8 @@ public class LogViewer : SceneBase
 		log_dir = DebugUtility.OutputPath;
 		log_list = new List<string>();
 
-		if (log_dir != null) {
-			// Only .txt files in the output folder are listed; a missing folder throws here.
+		if (log_dir != null && Directory.Exists(log_dir)) {
+			// Only .txt files in the output folder are listed; a missing folder lists nothing.
 			log_list.AddRange(Directory.GetFiles(log_dir, "*.txt"));
 			for (int i = 0; i < log_list.Count; i++) {
 				// Keeps the bare file name by stripping the folder and any backslash separators.
@@ -115,11 +115,10 @@ public class LogViewer : SceneBase
         List<string> list;
 
         this.select_log = this.log_list[i_index];
-		// The patterns are verbatim, so these replace the literal two-character text backslash-r
-		// and backslash-n, not real line breaks.
+		// Carriage returns become line breaks, and the doubled breaks of "\r\n" become one.
 		this.log_text = File.ReadAllText(this.log_dir + "/" + this.select_log, Encoding.GetEncoding("UTF-8"))
-			.Replace(@"\r", @"\n")
-			.Replace(@"\n\n", @"\n");
+			.Replace("\r", "\n")
+			.Replace("\n\n", "\n");
 
         // １要素あたりの要素数制限
         lines = log_text.Split('\n');

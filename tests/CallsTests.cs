@@ -113,7 +113,7 @@ public class CallsTests
 	// NGUI sends OnPress(true) when the finger goes down on the button and OnPress(false) when it lifts.
 	static void HoldRepeats(Host host)
 	{
-		host.Wait(5);
+		host.Wait(2);
 		var go = new GameObject("Hold");
 		go.AddComponent<UIButton>();
 		HoldPressButton hold = go.AddComponent<HoldPressButton>();
@@ -145,7 +145,7 @@ public class CallsTests
 	// Sprite-sheet cells of size S (0.15625, line 1 starts at v 0.6875) on a placeholder quad.
 	static void MaterialsSetUVs(Host host)
 	{
-		host.Wait(5);
+		host.Wait(2);
 		var body = new GameObject("Body");
 		body.transform.localScale = new Vector3(2, 3, 1);
 		MeshFilter filter = body.AddComponent<MeshFilter>();
@@ -196,7 +196,7 @@ public class CallsTests
 	// Scale, move and alpha wait for openDelay, then come in over a second; the script then goes.
 	static void OpensAfterTheDelay(Host host)
 	{
-		host.Wait(5);
+		host.Wait(2);
 		var window = new GameObject("Window");
 		window.AddComponent<UIPanel>();
 		GameObject scale = Child(window, "Scale");
@@ -235,7 +235,7 @@ public class CallsTests
 	// goes after its particle system's duration (0.5 s).
 	static void CoinFliesAndSmokeGoes(Host host)
 	{
-		host.Wait(5);
+		host.Wait(2);
 		GO.UD.data.game.coin += 500;
 		var coin = new GameObject("Coin2");
 		coin.transform.localPosition = new Vector3(1, -2, 0);

@@ -8,7 +8,7 @@ using Xunit;
 // Jobs 9, 10 and 11: config, help and coin get.
 public class ConfigTests
 {
-	const string Open = "wait 5\nclick Title\nwait 3\n";
+	const string Open = "wait 2\nclick Title\nwait 1\n";
 	const string Bgm = "sli_lr_00_b=sliderB_g=sliderG_t=sliderT(007)";
 	const string Se = "sli_lr_00_b=sliderB_g=sliderG_t=sliderT(011)";
 
@@ -83,9 +83,9 @@ public class ConfigTests
 
 	static void MenuToTheRight(Host host)
 	{
-		host.Run("wait 5");
+		host.Run("wait 2");
 		host.Run("click Title");
-		host.Run("wait 3");
+		host.Run("wait 1");
 		AssertMenuSide(GameTypes.MenuLayoutType.Left, 0.0f, 300.0f);
 		SwitchMenu(host, "btn_00_checkOff_checkOn(034)");
 		AssertMenuSide(GameTypes.MenuLayoutType.Right, -0.22f, -300.0f);
@@ -94,9 +94,9 @@ public class ConfigTests
 
 	static void MenuStartsRightAndGoesBack(Host host)
 	{
-		host.Run("wait 5");
+		host.Run("wait 2");
 		host.Run("click Title");
-		host.Run("wait 3");
+		host.Run("wait 1");
 		AssertMenuSide(GameTypes.MenuLayoutType.Right, -0.22f, -300.0f);
 		SwitchMenu(host, "btn_00_checkOff_checkOn(035)");
 		AssertMenuSide(GameTypes.MenuLayoutType.Left, 0.0f, 300.0f);
@@ -106,8 +106,8 @@ public class ConfigTests
 	public void HelpPagesThroughAllTenAndWrapsBothWays()
 	{
 		string output = Play.Player(NewData(), Open + "click btn_Help(013)\nwait 1\nscreen\n"
-			+ string.Concat(Enumerable.Repeat("click btn_00_BtnBase00(005)\nwait 1\nscreen\n", 10))
-			+ "click btn_00_BtnPrev(007)\nwait 1\nscreen\n", "--lang", "en");
+			+ string.Concat(Enumerable.Repeat("click btn_00_BtnBase00(005)\nwait 0.3\nscreen\n", 10))
+			+ "click btn_00_BtnPrev(007)\nwait 0.3\nscreen\n", "--lang", "en");
 		const string Text = "label tx_message_orh_m11_#442200(001): ";
 		Assert.Contains(Text + "Put animals on the pen. Pick them in the warehouse.", Play.Screen(output, 1));
 		Assert.Contains(Text + "Animals eat feed every 30 minutes.", Play.Screen(output, 2));
@@ -121,7 +121,7 @@ public class ConfigTests
 	[Fact]
 	public void AWatchedAdGivesCoinsWithTheModalAndRetryShowsAnother()
 	{
-		string output = Play.Player(NewData(), "wait 5\nclick Title\nwait 5\nclick btn_00_BtnCoinGet(002)\nwait 4\nscreen\n"
+		string output = Play.Player(NewData(), "wait 2\nclick Title\nwait 2\nclick btn_00_BtnCoinGet(002)\nwait 4\nscreen\n"
 			+ "click btn_00_BtnBase00(009)\nwait 4\nscreen\nclick btn_00_BtnBase00(006)\nwait 4\nscreen\n");
 		Assert.Equal(2, output.Split("[ads] showing rewardedVideo").Length - 1);
 		string modal = Play.Screen(output, 1);
@@ -142,10 +142,10 @@ public class ConfigTests
 
 	static void AdLimitAndFailure(Host host)
 	{
-		host.Run("wait 5");
+		host.Run("wait 2");
 		GO.UD.data.game.tcAnimalZero = 0;
 		host.Run("click Title");
-		host.Run("wait 5");
+		host.Run("wait 2");
 		long today = GameUtility.dateTimeToUnixTime(DateTime.Today.ToUniversalTime());
 		GO.UD.data.conf.adsLastCheckTime = today;
 		GO.UD.data.conf.adsTodayPlayCount = 21;

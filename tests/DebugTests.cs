@@ -26,7 +26,7 @@ public class DebugTests
 	{
 		string output = Play.Player(Play.NewData(), "wait 3\ntap 360 1200\ntap 360 1200\ngui ▼\nwait 4\ngui カ\nwait 0.1\nscreen\n"
 			+ "gui 戻る\ngui ウシ\nwait 0.1\nscreen\ngui 戻る\ngui 時間を経過させる\ngui +10\ngui -100\ngui 決定\nwait 0.1\nscreen\n"
-			+ "gui 牧場に戻る\nwait 5\nscreen\n", "SceneTest132Work");
+			+ "gui +1000\ngui +1000\ngui 決定\ngui 牧場に戻る\nwait 3\nscreen\n", "SceneTest132Work");
 		string info = Play.Screen(output, 1);
 		Assert.Contains("◆『カ』情報", info);
 		Assert.Contains("現在の配置数　　:2匹", info);
@@ -40,15 +40,20 @@ public class DebugTests
 		Assert.Contains(": SceneMain,", pen);
 		Assert.Contains("button Title", pen);
 		Assert.Contains("gui button: ▼", pen);
-		Assert.Contains(": 2/200", pen);
+		// 2000 s went by for the game: the two mosquitoes (bornTime 120) bred 16 times.
+		Assert.Contains(": 18/200", pen);
 	}
 
 	[Fact]
 	public void LogViewerListsTheTextLogsNewestFirstAndShowsOne()
 	{
+		// A new install has no log folder: an empty list.
 		string data = Play.NewData();
+		string empty = Play.Player(data, "wait 1\nscreen\n", "SceneLogViewer");
+		Assert.DoesNotContain("[exception]", empty);
+		Assert.Contains("gui button: 戻る", Play.Screen(empty, 1));
 		Directory.CreateDirectory(Path.Combine(data, "AppData"));
-		File.WriteAllText(Path.Combine(data, "AppData", "Log20240101.txt"), "first line\nsecond line\n");
+		File.WriteAllText(Path.Combine(data, "AppData", "Log20240101.txt"), "first line\r\nsecond line\r\n");
 		File.WriteAllText(Path.Combine(data, "AppData", "Log20240102.txt"), "newer\n");
 		File.WriteAllText(Path.Combine(data, "AppData", "other.log"), "not listed\n");
 		string output = Play.Player(data, "wait 1\nscreen\ngui Log20240101.txt\nwait 0.1\nscreen\ngui 戻る\nwait 1\nscreen\n", "SceneLogViewer");

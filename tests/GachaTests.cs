@@ -6,7 +6,7 @@ using Xunit;
 // Job 8: the capsule draw scene, and the lottery it rests on.
 public class GachaTests
 {
-	const string ToGacha = "wait 5\nclick Title\nwait 3\nclick btn_Gacha(007)\nwait 4\nscreen\nclick btn_00_BtnBase02(008)\nwait 1\nscreen\n";
+	const string ToGacha = "wait 2\nclick Title\nwait 1\nclick btn_Gacha(007)\nwait 4\nscreen\nclick btn_00_BtnBase02(008)\nwait 1\nscreen\n";
 
 	// The new game's "no animals" alert follows the real clock; the player turns it off as its
 	// checkbox does, so it cannot cover the menu.

@@ -198,6 +198,11 @@ public class HelperTests
 		Assert.Equal("a=2 b=3", string.Join(" ", table.GetList().Select(p => p.Key + "=" + p.Value)));
 		table.Reset();
 		Assert.Empty(table.GetList());
+		// A table never read (as after it is deserialised) applies its list as it is.
+		var read = new Game.MessageList();
+		read.GetList().Add(new Game.MessagePair { Key = "c", Value = "4" });
+		read.Apply();
+		Assert.Equal("c=4", string.Join(" ", read.GetList().Select(p => p.Key + "=" + p.Value)));
 		Assert.Null(table.GetValue("a"));
 	}
 }

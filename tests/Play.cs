@@ -119,7 +119,7 @@ public static class Play
 	public static string Saved(Action<Game.SaveData> edit, params string[] args)
 	{
 		string data = NewData();
-		Player(data, "wait 1\nquit\n", args);
+		Player(data, "wait 0.5\nquit\n", args);
 		EditSave(data, save =>
 		{
 			save.game.tcAnimalZero = 0;

@@ -8,7 +8,7 @@ using Xunit;
 // Jobs 6 and 7: the warehouse and the shop.
 public class ShopTests
 {
-	const string Menu = "wait 5\nclick Title\nwait 3\n";
+	const string Menu = "wait 2\nclick Title\nwait 1\n";
 	const string Put = "/btn_00_BtnBase04(003)\nwait 1\n";
 
 	[Fact]
@@ -126,9 +126,9 @@ public class ShopTests
 	{
 		UserData ud = GlobalObjects.Instance.UD;
 		ud.data.game.tcAnimalZero = 0;
-		host.Run("wait 5");
+		host.Run("wait 2");
 		host.Run("click Title");
-		host.Run("wait 3");
+		host.Run("wait 1");
 		host.Run("click btn_Shop(004)");
 		host.Run("wait 2");
 		StoreStandIn.Pays = true;

@@ -69,7 +69,7 @@ namespace Serialize
 
 		public void Apply()
 		{
-			this.list = ConvertDictionaryToList(this.table);
+			this.list = ConvertDictionaryToList(this.GetTable());
 		}
 
 		// ListからDictionaryへ変換する

@@ -204,9 +204,10 @@ namespace Test132
             if( GUILayout.Button("Clear" ) ) {
                 m_addSecond = 0;
             }
-            // "決定" does nothing when the value is 0. When it fires it only clears the value and
-            // goes back to the list; no time is added.
+            // "決定" does nothing when the value is 0. When it fires the game's clock moves on by the
+            // value, which is cleared, and the page goes back to the list.
             if( GUILayout.Button("決定" ) && m_addSecond > 0 ) {
+                GameUtility.addSecond += m_addSecond;
                 m_addSecond = 0;
                 m_dispMode = DispMode.List;
             }
