@@ -68,8 +68,8 @@ public class Bootstrap : MonoBehaviour
             }
             
             int wTime = 1440;
-            // 24 * 1440 = 34560, passed as both the first delay and the repeat interval.
-            int wNotifySecond = 24 * wTime;
+            // 60 * 1440 = 86400 seconds (24 hours), passed as both the first delay and the repeat interval.
+            int wNotifySecond = 60 * wTime;
             LocalNotificationManager.SetNotificationRepeat(wNotifySecond, wNotifySecond, GlobalObjects.Instance.MsgMaster.GetText("NOTIFY_MSG_OVER_24_HOUR"));
         } else {
             StartCoroutine("RemoveAllLocalNotification");

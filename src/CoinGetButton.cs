@@ -345,7 +345,7 @@ public class CoinGetButton : ObjectBase
 		}
 
 		// 再生回数が20回を超えてないか
-		if (ud.data.conf.adsTodayPlayCount > 20) {
+		if (ud.data.conf.adsTodayPlayCount >= 20) {
 			return false;
 		} else {
 			return true;

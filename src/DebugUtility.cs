@@ -111,7 +111,7 @@ public static class DebugUtility {
 
 	private static string DateString {
 		get {
-			return System.DateTime.Now.ToString("yyyy/MM/dd HH:mm::ss");
+			return System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
 		}
 	}
 

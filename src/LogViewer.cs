@@ -140,7 +140,7 @@ public class LogViewer : SceneBase
 			this.log_text = this.log_text.Substring(control_index);
 
 			// 行頭から表示
-			this.log_text = this.log_text.Substring(this.log_text.IndexOf(Environment.NewLine));
+			this.log_text = this.log_text.Substring(this.log_text.IndexOf('\n'));
 
 			// 何文字ほど削ったか先頭にメッセージ表示
 			this.log_text = control_index.ToString("#,0") + "文字ほど省略..." + this.log_text;

@@ -193,6 +193,7 @@ public class MaterialAnim : MonoBehaviour
         int     i_idx,
         Dir     i_dir
     ) {
+        this.SetFlip( i_dir );
         // Leaves the frame counter alone if this cell is already showing, so a repeated Play does
         // not reset the timing.
         if( m_animIndex == i_idx )
@@ -203,7 +204,6 @@ public class MaterialAnim : MonoBehaviour
         var     cellIdx = s_anims[i_idx]._INDEX;
 
         m_mesh.uv   = _GetTextureUV( cellIdx, line );
-        this.SetFlip( i_dir );
 
         m_animIndex = i_idx;
         m_animFrame = this.frame;

@@ -90,7 +90,7 @@ public class ModalBase : ObjectBase {
 		base._OnUpdate();
 		// 一番上のモーダルのみキー監視
 		if(IsBackkey && m_instanceList.Last().Equals(this)) {
-			if(Input.GetKey(KeyCode.Escape)) {
+			if(Input.GetKeyDown(KeyCode.Escape)) {
 				OnClose();
 			}
 		}
@@ -100,10 +100,9 @@ public class ModalBase : ObjectBase {
 
 	protected override void _OnFadeUpdate(float i_value) {
 		
-		// Both cases lerp toward zero, so the rest position used by the fade is the origin and not
-		// the editor position.
+		// Both cases lerp toward the rest position, the editor position kept in _OnAwake.
 		Vector2 start = Vector2.zero;
-		Vector2 end = Vector2.zero;
+		Vector2 end = m_basePosition;
 		
 		switch(ModalState) {
 			// フェードイン

@@ -105,7 +105,7 @@ public class SceneGacha : SceneBase {
 
 		}
 	
-		if( IsUIDisp == true && Input.GetKey(KeyCode.Escape) == true) { _SceneBack();}
+		if( IsUIDisp == true && Input.GetKeyDown(KeyCode.Escape) == true) { _SceneBack();}
 	}
 	
 	//--------------------------------

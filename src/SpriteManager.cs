@@ -51,7 +51,7 @@ public class SpriteManager : MonoBehaviour {
 			else
 			{
 				// エラー
-				DebugUtility.Assert( true , "not found sprite name is \"" + i_spriteName + "\" in " + i_packName);
+				DebugUtility.Assert( false , "not found sprite name is \"" + i_spriteName + "\" in " + i_packName);
 				return null;
 			}
 		}

@@ -168,6 +168,8 @@ public class CallsTests
 		host.Frames(4);
 		Assert.Equal(Cell(0, 0.6875f, 0.15625f), filter.mesh.uv);
 		Assert.Equal(2, body.transform.localScale.x);
+		anim.Play(MaterialAnim.AnimNo.Idle, MaterialAnim.Dir.R);
+		Assert.Equal(-2, body.transform.localScale.x);
 
 		var quad = new GameObject("Quad");
 		MeshFilter quadFilter = quad.AddComponent<MeshFilter>();

@@ -82,7 +82,7 @@ public static class Play
 	}
 
 	// The saved game in a data folder: the prefs' one string value (BinaryFormatter, base64).
-	static string SaveKey(JsonObject prefs)
+	public static string SaveKey(JsonObject prefs)
 	{
 		foreach (var pair in prefs)
 		{

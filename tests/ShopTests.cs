@@ -35,6 +35,13 @@ public class ShopTests
 		Assert.Contains("sprite ItemIndex001/spr_00_Arranged(001): Arranged", again);
 		Assert.Contains("\nbutton btn_00_BtnBase04(003)\n", again);
 		Assert.Equal(4850, Play.Load(data).game.bait);
+
+		// A save older than the newest unit of the master lists the others.
+		data = Play.Saved(s => Array.Resize(ref s.game.userUnitInfo, s.game.userUnitInfo.Length - 1));
+		output = Play.Player(data, Menu + "click btn_Warehouse(001)\nwait 1\nscreen\nquit\n");
+		string older = Play.Screen(output, 1);
+		Assert.Contains("label ItemIndex001/Name: ニワトリ", older);
+		Assert.DoesNotContain("ItemIndex002", older);
 	}
 
 	[Fact]

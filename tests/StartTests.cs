@@ -60,5 +60,15 @@ public class StartTests
 		Play.WritePrefs(data, prefs);
 		Assert.Contains("SetInitData", Play.Player(data, "wait 2\nquit\n"));
 		Assert.Equal(0.32f, Play.Prefs(data)["VERSION"].GetValue<float>());
+
+		// The version kept and the save lost: a new game, on an iPhone too.
+		prefs = Play.Prefs(data);
+		prefs.Remove(Play.SaveKey(prefs));
+		Play.WritePrefs(data, prefs);
+		string lost = Play.Player(data, "wait 2\nscreen\nquit\n", "--platform", "ios");
+		Assert.Contains("SetInitData", lost);
+		Assert.DoesNotContain("[exception]", lost);
+		Assert.Contains(": 4,000", Play.Screen(lost, 1));
+		Assert.Equal(4000, Play.Load(data).game.coin);
 	}
 }

@@ -148,8 +148,8 @@ namespace Game {
 							}
 						}
 					});
-					// Sorts by shopNumber, then unitId on ties; any null slot reaching the
-					// comparer would throw, so this relies on every shop unit having save info.
+					// A shop unit with no save info is left out. Sorts by shopNumber, then unitId on ties.
+					Array.Resize (ref m_shopOrder, _index);
 					Array.Sort (m_shopOrder, _OrderCompare);
 				}
 				return m_shopOrder;
@@ -177,6 +177,7 @@ namespace Game {
 							}
 						}
 					});
+					Array.Resize (ref m_inventoryOrder, _index);
 					Array.Sort (m_inventoryOrder, _OrderCompare);
 				}
 				return m_inventoryOrder;

@@ -57,6 +57,7 @@ namespace Game {
 				if(!LoadData()){
 					// セーブデータが壊れている
 					DebugUtility.Assert(false,"セーブデータが壊れてます");
+					SetInitData();
 				}
 			}
 			SaveVersion();
@@ -103,7 +104,7 @@ namespace Game {
 		//========================================================
 		public bool LoadData(){
 			data = FileController.Load<SaveData>("GalneNexData");
-			if(Application.platform == RuntimePlatform.IPhonePlayer) {
+			if(data != null && Application.platform == RuntimePlatform.IPhonePlayer) {
 				data.conf.isRestoreData = false;
 				Modify = true;
 			}

@@ -166,6 +166,10 @@ namespace UnityEngine {
 		public static bool GetKey(KeyCode key) {
 			return keys.Contains(key);
 		}
+		// A key is held for one frame, so it goes down on that frame.
+		public static bool GetKeyDown(KeyCode key) {
+			return keys.Contains(key);
+		}
 		public static bool GetMouseButton(int button) {
 			return button == 0 && touching;
 		}
