@@ -15,7 +15,7 @@ public class ItemDebugMenu : ModalBase
 		GlobalObjects.Instance.UM.Foreach( (int _i, AssetUnitMaster.Data _x) =>
 		{
 			// Only type 2 units get an entry, the same filter the inventory screen uses.
-			if( _x.type == 2 )
+			if( _x.type == (int)UnitConstant.Type.Animal )
 			{
 				AddMenuItem( _x.unitId );
 			}

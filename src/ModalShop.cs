@@ -70,7 +70,7 @@ public class ModalShop : ModalScrollView
 				SaveData.UserUnitInfo userUnitInfo = userGame.userUnitInfo[order.ofs];
 				AssetUnitMaster.Data unitMasterData = orderMaster.GetData(userUnitInfo.unitId);
 
-				bool is_display = (unitMasterData.isShop && (userUnitInfo.have == false)) || (unitMasterData.type == 1);
+				bool is_display = (unitMasterData.isShop && (userUnitInfo.have == false)) || (unitMasterData.type == (int)UnitConstant.Type.Bait);
 				if(is_display && unitMasterData.coin == 0 && unitMasterData.unityId.Length > 0)
 				{
 					if(purchaser_available)
@@ -136,7 +136,7 @@ public class ModalShop : ModalScrollView
 		ModalShopItem item_script = ((GameObject)i_menuItem).GetComponent<ModalShopItem>();
 		if (item_script.IsCoin)
 		{
-			if (unitMasterData.type == 1)
+			if (unitMasterData.type == (int)UnitConstant.Type.Bait)
 			{
 				int result = gc.BuyBait(unitMasterData);
 				if (result == 0)

@@ -150,7 +150,7 @@ public class ModalShopItem : ModalScrollViewItem
 			}
 			else
 			{
-				if(m_AssetUnitMaster.type == 1)
+				if(m_AssetUnitMaster.type == (int)UnitConstant.Type.Bait)
 				{
 					// バイトならば
 					if(GlobalObjects.Instance.UD.Bait >= 5000)

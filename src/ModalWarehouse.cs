@@ -43,7 +43,7 @@ public class ModalWarehouse : ModalScrollView {
             AssetUnitMaster.Data unit = unitMaster.GetData( info.unitId );
 
             //情報が無ければ表示しない
-			if(unit.type != 2 || info.have == false )
+			if(unit.type != (int)UnitConstant.Type.Animal || info.have == false )
 				continue;
 
             _AddItem( userGame, info, unit );

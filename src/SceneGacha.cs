@@ -220,7 +220,7 @@ public class SceneGacha : SceneBase {
 		{
 			return;
 		}
-		GO.SE.Play (0);
+		GO.SE.Play ((int)SE_Id.Ui_Select0);
 		_StartGacha (true);
 	}
 	
@@ -231,7 +231,7 @@ public class SceneGacha : SceneBase {
 			return;
 		}
 
-	GO.SE.Play(2);
+	GO.SE.Play((int)SE_Id.Ui_Back);
 	
 		IsBack = true;
 		IsUITouch = false;

@@ -34,8 +34,8 @@ namespace Game {
 			m_totalCount = 0;
 			// Three slots indexed by unit kind; only the animal slot is filled, lazily, by
 			// GetAnimalCount.
-			m_typesCount = new int[3];
-			for(int _i=0; _i<3; _i++) {
+			m_typesCount = new int[(int)UnitConstant.Type.Num];
+			for(int _i=0; _i<(int)UnitConstant.Type.Num; _i++) {
 				m_typesCount[_i] = 0;
 			}
 
@@ -104,7 +104,7 @@ namespace Game {
 		public int GetAnimalCount() {
 			// Zero doubles as "not counted yet", so a master with no animals is rescanned on every
 			// call.
-			if (m_typesCount [2] == 0) {
+			if (m_typesCount [(int)UnitConstant.Type.Animal] == 0) {
 				int _count = 0;
 				m_units.Apply ();
 				foreach (UnitMasterPair i_pair in m_units.GetList()) {
@@ -113,7 +113,7 @@ namespace Game {
 					}
 				}
 				
-				m_typesCount [2] = _count;
+				m_typesCount [(int)UnitConstant.Type.Animal] = _count;
 			}
 			return m_typesCount [(int)UnitConstant.Type.Animal];
 		}

@@ -5,7 +5,7 @@ using UniLinq;
 namespace Game {
 	[Serializable]
 	public class UserData : MonoBehaviour {
-		const float SAVE_VERSOIN = 0.32f;
+		const float SAVE_VERSOIN = SaveVersionTypes.Current;
 		[SerializeField]
 		public float version;
 		public SaveData data;
@@ -294,7 +294,7 @@ namespace Game {
 		 */ 
 		public int GetAliveCount() {
 			return data.game.userUnitData.Count(_p => {
-				return _p.ofs >=0 &&  _p.state < 4;
+				return _p.ofs >=0 &&  _p.state < (int)Unit.State.Dead;
 			});
 		}
 
