@@ -28,9 +28,9 @@ public class LocalNotificationManager {
 	public static void SetNotificationRepeat(int i_time,int i_repeatInterval,string i_message) {
 		
 		using (AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))  {
-			using (AndroidJavaObject testObj = new AndroidJavaObject("galnenex.androidlib.localNotification")) {
+			using (AndroidJavaObject notificationObj = new AndroidJavaObject("galnenex.androidlib.localNotification")) {
 				try {
-					testObj.Call("sendNotification", new object[] { i_message,i_time,i_repeatInterval,NOTIFICATION_ID_START});
+					notificationObj.Call("sendNotification", new object[] { i_message,i_time,i_repeatInterval,NOTIFICATION_ID_START});
 				}catch (AndroidJavaException) {
 				}
 			}
@@ -41,9 +41,9 @@ public class LocalNotificationManager {
 		// 全部削除から行う。	
 		
 		using (AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))  {
-			using (AndroidJavaObject testObj = new AndroidJavaObject("galnenex.androidlib.localNotification")) {
+			using (AndroidJavaObject notificationObj = new AndroidJavaObject("galnenex.androidlib.localNotification")) {
 				try {
-					testObj.Call("cancelNotification", new object[] { NOTIFICATION_ID_START, NOTIFICATION_ID_COUNT});
+					notificationObj.Call("cancelNotification", new object[] { NOTIFICATION_ID_START, NOTIFICATION_ID_COUNT});
 				}catch (AndroidJavaException) {
 				}
 			}

@@ -415,10 +415,9 @@ public class MainHeader : ObjectBase
     //===========================================================================.
     private void _SetInOutAnime(GameObject i_targetObject, float i_moveFromPosX, float i_moveToPosX)
     {
-        // Local position despite the name, since the tween is local too.
-        Vector3 worldPos = i_targetObject.transform.localPosition;
-        worldPos.x = i_moveFromPosX;
-        i_targetObject.transform.localPosition = worldPos;
+        Vector3 localPos = i_targetObject.transform.localPosition;
+        localPos.x = i_moveFromPosX;
+        i_targetObject.transform.localPosition = localPos;
         iTween.MoveTo(i_targetObject, iTween.Hash(
                     "x",         i_moveToPosX,
                     "islocal",  true,

@@ -18,19 +18,19 @@ public class ModalWarehouse : ModalScrollView {
     {
         base._OnStart();
 
-        GameObject modal = Base;
+        GameObject objBase = Base;
         MessageData msgMaster = GlobalObjects.Instance.MsgMaster;
 
-        GameExtention.SetChildLabelText( modal, "tx_caption_#442200(001)", msgMaster.GetText( "KEY_inventory01" ) );
-        GameExtention.SetChildLabelText( modal, "tx_body_#442200(007)", msgMaster.GetText( "KEY_inventory02" ) );
-        GameExtention.SetChildLabelText( modal, "txg_BtnFontA00_ac(011)", msgMaster.GetText( "KEY_inventory06" ) );
+        GameExtention.SetChildLabelText( objBase, "tx_caption_#442200(001)", msgMaster.GetText( "KEY_inventory01" ) );
+        GameExtention.SetChildLabelText( objBase, "tx_body_#442200(007)", msgMaster.GetText( "KEY_inventory02" ) );
+        GameExtention.SetChildLabelText( objBase, "txg_BtnFontA00_ac(011)", msgMaster.GetText( "KEY_inventory06" ) );
 
         SaveData.UserGame userGame = GlobalObjects.Instance.UD.data.game;
         UnitMaster unitMaster = GlobalObjects.Instance.UM;
 
         // 所持ユニット数
         string strNum = string.Format( msgMaster.GetText( "KEY_inventory03" ), GlobalObjects.Instance.UD.GetHaveAnimalCount( ), unitMaster.GetAnimalCount( ) );
-        GameExtention.SetChildLabelText( modal, "tx_kindNum_#c80000(008)", strNum );
+        GameExtention.SetChildLabelText( objBase, "tx_kindNum_#c80000(008)", strNum );
 
 
         // Only units of type 2 that the player owns are listed; everything else in the inventory

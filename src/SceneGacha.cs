@@ -9,7 +9,7 @@ public class SceneGacha : SceneBase {
 
 	private Game.GachaMaster.Result m_getUnit;
 
-	private bool m_isUITouch = false;
+	private bool m_isUIDisp = false;
 	private bool m_isGetGachaDisp = false;
 
 	private bool IsBack 
@@ -25,8 +25,8 @@ public class SceneGacha : SceneBase {
 	}
 	private bool IsUIDisp
 	{
-		get{ return m_isUITouch; }
-		set{ m_isUITouch = value; UIInfoWindow.Visible = m_isUITouch; }
+		get{ return m_isUIDisp; }
+		set{ m_isUIDisp = value; UIInfoWindow.Visible = m_isUIDisp; }
 	}
 
 	private bool IsGetGachaDisp
