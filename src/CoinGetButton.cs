@@ -315,7 +315,7 @@ public class CoinGetButton : ObjectBase
 	}
 	private void GetReward()
 	{
-		GameObject goCoinGet = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Data/NGUI/Prefabs/00_common/CoinGetModal"));
+		GameObject goCoinGet = GameObject.Instantiate(Resources.Load<GameObject>("Data/NGUI/Prefabs/00_common/CoinGetModal"));
 		var modal = goCoinGet.GetComponent<ModalCoinGet>();
 		// Each reward grants 1000 coins, added to the user data and saved at once.
 		modal.Coin = 1000;

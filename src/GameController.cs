@@ -174,7 +174,7 @@ public class GameController : MonoBehaviour
         {
             case Warning.AlertAnimalZero:
                 _isActive       = SingletonMonoBehaviour<GlobalObjects>.Instance.UD.data.conf.isAlertAnimalZero;
-                _isUseCheckBox  = true;;
+                _isUseCheckBox  = true;
                 _messageText    = _MsgMaster.GetText( "KEY_warning03" );
                 break;
             case Warning.AlertAnimalMax:
@@ -234,7 +234,7 @@ public class GameController : MonoBehaviour
         // 警告ダイアログ表示
         GameObject  _pfModal        = SingletonMonoBehaviour<GlobalObjects>.Instance.GetClonePrefab(GlobalObjects.GamePrefab.pfWarningModal);
                     _pfModal.GetComponent<ModalWarning>().IsBackArea = _isBackArea;
-        GameObject  _goModal        = Object.Instantiate( _pfModal ) as GameObject;
+        GameObject  _goModal        = Object.Instantiate( _pfModal );
         ModalWarning    _Modal      = _goModal.GetComponent<ModalWarning>();
         _Modal.Result               = (int)i_type;
         _Modal.Text                 = _messageText;
@@ -546,12 +546,11 @@ public class GameController : MonoBehaviour
 
     public bool AddUnit( string i_unitId, long i_nowUT, bool i_isUseBait, bool i_isInstantiate )
     {
-        long    _nowUT  = i_nowUT;
         Game.SaveData.UserUnitInfo  _UserUnitInfo;
         Game.SaveData.UserUnitData  _UserUnitData;
         Game.AssetUnitMaster.Data   _UnitMasterData;
 
-        AddUnitReturn   _result = _AddUnit( i_unitId, MainCamera, _nowUT, i_isUseBait, out _UserUnitInfo, out _UserUnitData, out _UnitMasterData );
+        AddUnitReturn   _result = _AddUnit( i_unitId, MainCamera, i_nowUT, i_isUseBait, out _UserUnitInfo, out _UserUnitData, out _UnitMasterData );
         if( _result != AddUnitReturn.Success )
         {
             return false;

@@ -62,7 +62,7 @@ public class LogViewer : SceneBase
 			{
 				bDone = true;
 				#region
-				m_skin = (GUISkin)Instantiate(GUI.skin);
+				m_skin = Instantiate(GUI.skin);
 				m_skin.verticalScrollbar = new GUIStyle(GUI.skin.verticalScrollbar);
 				m_skin.verticalScrollbar.fixedWidth = 50.0f;
 				m_skin.verticalScrollbarThumb = new GUIStyle(GUI.skin.verticalScrollbarThumb);

@@ -136,7 +136,7 @@ public class MainHeader : ObjectBase
         m_dispCoin = Coin;
         // BaitMax is set before Bait so the new value is clamped to 5000, not to the old max.
         BaitMax = 5000;
-        Bait    = (int)ud.Bait;
+        Bait    = ud.Bait;
         m_dispBait = Bait;
 
         _DrawCoin();

@@ -215,12 +215,12 @@ public class ModalShop : ModalScrollView
 	//----------------------------------------------------
 	public void OnPageLeft()
 	{
-		ScrollViewObject.GetComponent<UIScrollView>().Scroll((float)1);
+		ScrollViewObject.GetComponent<UIScrollView>().Scroll(1.0f);
 		PlaySeChange();
 	}
 	public void OnPageRight()
 	{
-		ScrollViewObject.GetComponent<UIScrollView>().Scroll(-(float)1);
+		ScrollViewObject.GetComponent<UIScrollView>().Scroll(-1.0f);
 		PlaySeChange();
 	}
 

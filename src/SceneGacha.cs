@@ -176,16 +176,16 @@ public class SceneGacha : SceneBase {
 
 	private void _OpenGetGachaWindow()
 	{
-		DebugUtility.Assert( !(m_getUnit == null) , "まだ抽選されてません");
+		DebugUtility.Assert( m_getUnit != null , "まだ抽選されてません");
 
 		// プレファブからオブジェクトを生成して、モーダルUI用のレイヤに移動させる。
-		GameObject newObject = (GameObject)Instantiate( m_prefabModalGetGacha );
+		GameObject newObject = Instantiate( m_prefabModalGetGacha );
 		ModalGetItemGacha modalClass = newObject.GetComponent<ModalGetItemGacha>();
 		
 		GO.GC.UIHeader.SetState( MainHeader.State.Open );
 		modalClass.UnitId = m_getUnit.UnitId;
 		modalClass.IsNew = m_getUnit.IsNew;
-		modalClass.SetResultCallback(new ModalBase.OnClosedCallback(_GetGachaWindowResult));
+		modalClass.SetResultCallback(_GetGachaWindowResult);
 	}
 	
 	private void _GetGachaWindowResult( ModalBase i_base , int i_resultNo )

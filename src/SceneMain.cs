@@ -65,7 +65,7 @@ public class SceneMain : SceneBase
     {
 		GameObject pfModal = GlobalObjects.Instance.GetClonePrefab( GlobalObjects.GamePrefab.pfWarningModal );
 		pfModal.GetComponent<ModalWarning>().IsBackArea = true;
-		GameObject gameObj = Instantiate( pfModal ) as GameObject;
+		GameObject gameObj = Instantiate( pfModal );
 		ModalWarning modalWarning = gameObj.GetComponent<ModalWarning>();
 		MessageData msgMaster = GlobalObjects.Instance.MsgMaster;
 		

@@ -20,9 +20,9 @@ public class SceneTest132 : SceneBase
 
         // The handlers added here must be removed in _OnDisable, or a destroyed scene would keep
         // getting touch events.
-        TouchManager.Instance.Drag += new System.EventHandler<CustomInputEventArgs>(_OnSwipe);
-        TouchManager.Instance.TouchStart += new System.EventHandler<CustomInputEventArgs>(_OnTouchStart);
-        TouchManager.Instance.TouchEnd += new System.EventHandler<CustomInputEventArgs>(_OnTouchEnd);
+        TouchManager.Instance.Drag += _OnSwipe;
+        TouchManager.Instance.TouchStart += _OnTouchStart;
+        TouchManager.Instance.TouchEnd += _OnTouchEnd;
 	}
 
 
@@ -37,9 +37,9 @@ public class SceneTest132 : SceneBase
             // unsubscribing.
             if (TouchManager.Instance != null)
             {
-                TouchManager.Instance.Drag -= new System.EventHandler<CustomInputEventArgs>(_OnSwipe);
-                TouchManager.Instance.TouchStart -= new System.EventHandler<CustomInputEventArgs>(_OnTouchStart);
-                TouchManager.Instance.TouchEnd -= new System.EventHandler<CustomInputEventArgs>(_OnTouchEnd);
+                TouchManager.Instance.Drag -= _OnSwipe;
+                TouchManager.Instance.TouchStart -= _OnTouchStart;
+                TouchManager.Instance.TouchEnd -= _OnTouchEnd;
             }
         }
     }
@@ -82,11 +82,11 @@ public class SceneTest132 : SceneBase
         Vector3 worldPos = MainCamera.ScreenToWorldPoint(e.Input.ScreenPosition);
         // The overlap circle (radius 1) decides whether to do anything, but only the downward
         // raycast hits are killed, so an item inside the circle yet off the ray survives.
-        Collider2D collider = Physics2D.OverlapCircle((Vector2)worldPos, 1, mask);
+        Collider2D collider = Physics2D.OverlapCircle(worldPos, 1, mask);
 
         if (collider)
         {
-            RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2)worldPos, -Vector2.up, 1, mask);
+            RaycastHit2D[] hits = Physics2D.RaycastAll(worldPos, -Vector2.up, 1, mask);
 
             if (hits.Length > 0)
             {

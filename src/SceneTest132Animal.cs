@@ -14,7 +14,7 @@ public class SceneTest132Animal : SceneBase
     {
 		GlobalObjects.Instance.ActiveGameController( true, this, false );
 
-        TouchManager.Instance.Drag += new System.EventHandler<CustomInputEventArgs>(_OnSwipe);
+        TouchManager.Instance.Drag += _OnSwipe;
     }
 
 
@@ -22,7 +22,7 @@ public class SceneTest132Animal : SceneBase
     {
         if (TouchManager.Instance != null)
         {
-            TouchManager.Instance.Drag -= new System.EventHandler<CustomInputEventArgs>(_OnSwipe);
+            TouchManager.Instance.Drag -= _OnSwipe;
         }
     }
     
@@ -33,11 +33,11 @@ public class SceneTest132Animal : SceneBase
         Vector3 worldPos = MainCamera.ScreenToWorldPoint(e.Input.ScreenPosition);
         // Same as the test scene's swipe, but with a radius and ray length of 0.1, so the finger
         // must be almost on the item.
-        Collider2D collider = Physics2D.OverlapCircle((Vector2)worldPos, 0.1f, mask);
+        Collider2D collider = Physics2D.OverlapCircle(worldPos, 0.1f, mask);
 
         if (collider)
         {
-            RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2)worldPos, -Vector2.up, 0.1f, mask);
+            RaycastHit2D[] hits = Physics2D.RaycastAll(worldPos, -Vector2.up, 0.1f, mask);
 
             if (hits.Length > 0)
             {

@@ -151,7 +151,7 @@ public class Unit : MonoBehaviour
 		{
 			child.gameObject.SetActive(false);
 		}
-		GameObject meat = Instantiate(GO.GetClonePrefab(GlobalObjects.GamePrefab.pfImMeat), transform.position, Quaternion.identity) as GameObject;
+		GameObject meat = Instantiate(GO.GetClonePrefab(GlobalObjects.GamePrefab.pfImMeat), transform.position, Quaternion.identity);
 		meat.transform.parent = transform;
 		_SetState(State.Meat, 0.0f);
 	}
