@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UnityIAP;
 using Xunit;
 
-// Job 21, the calls the game offers its own code that need the game running: each a scenario on a
+// The calls the game offers its own code that need the game running: each a scenario on a
 // started game in a fresh process.
 public class CallsTests
 {

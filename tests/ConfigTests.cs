@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// Jobs 9, 10 and 11: config, help and coin get.
+// Config, help and coin get.
 public class ConfigTests
 {
 	const string Open = "wait 2\nclick Title\nwait 1\n";

@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 15 to 20: the debug log overlay, the item list, the log viewer, the scene select, the test
+// The debug log overlay, the item list, the log viewer, the scene select, the test
 // scenes and the item debug menu.
 public class DebugTests
 {

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Game;
 using Xunit;
 
-// Job 8: the capsule draw scene, and the lottery it rests on.
+// The capsule draw scene, and the lottery it rests on.
 public class GachaTests
 {
 	const string ToGacha = "wait 2\nclick Title\nwait 1\nclick btn_Gacha(007)\nwait 4\nscreen\nclick btn_00_BtnBase02(008)\nwait 1\nscreen\n";

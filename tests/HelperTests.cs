@@ -7,8 +7,9 @@ using UnityEngine;
 using UniLinq;
 using Xunit;
 
-// Job 21, the calls that need the engine's objects but no frames. One class, because xunit runs
-// classes in parallel and the engine stand-in's object tree is shared by the process.
+// The calls the game offers its own code that need the engine's objects but no frames. One class,
+// because xunit runs classes in parallel and the engine stand-in's object tree is shared by the
+// process.
 public class HelperTests
 {
 	[StructLayout(LayoutKind.Sequential, Pack = 1)]

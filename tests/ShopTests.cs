@@ -5,7 +5,7 @@ using Game;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 6 and 7: the warehouse and the shop.
+// The warehouse and the shop.
 public class ShopTests
 {
 	const string Menu = "wait 2\nclick Title\nwait 1\n";

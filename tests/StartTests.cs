@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Jobs 1, 2 and 14: the start, the title, and the save across runs.
+// The start, the title, and the save across runs.
 public class StartTests
 {
 	[Fact]
